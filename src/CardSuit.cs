@@ -1,0 +1,10 @@
+namespace PokerSquares
+{
+    public enum CardSuit
+    {
+        Spades = 0,
+        Hearts,
+        Diamonds,
+        Clubs,
+    }
+}

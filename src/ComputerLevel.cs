@@ -1,0 +1,11 @@
+namespace PokerSquares
+{
+    public enum ComputerLevel
+    {
+        Easiest = 0,
+        Easy,
+        Medium,
+        Hard,
+        Hardest,
+    }
+}

@@ -1,0 +1,8 @@
+namespace PokerSquares
+{
+    public enum GameTypeMenuState
+    {
+        Normal = 0,
+        Fading
+    }
+}

@@ -1,0 +1,8 @@
+namespace PokerSquares
+{
+    public enum HighScoreTime
+    {
+        ALL_TIME = 0,
+        THIRTY_DAYS,
+    }
+}

@@ -1,0 +1,8 @@
+namespace PokerSquares
+{
+    public enum ScoringSystem
+    {
+        UK = 0,
+        USA,
+    }
+}

@@ -1,0 +1,9 @@
+namespace PokerSquares
+{
+    public enum SubscreenMenuState
+    {
+        Normal = 0,
+        BladesRetracting,
+        BladesReturning,
+    }
+}
