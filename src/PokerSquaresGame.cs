@@ -3282,11 +3282,11 @@ namespace PokerSquares
                 this.currentCard = null;
                 for (int i = 0; i < players.Length; i++)
                 {
-                    Player player = players[i];
-                    if (player != null)
+                    Player eachPlayer = players[i];
+                    if (eachPlayer != null)
                     {
                         // A null cursor hides the glow until the next hand.
-                        player.Cursor = null;
+                        eachPlayer.Cursor = null;
                     }
                 }
 
