@@ -228,11 +228,11 @@ namespace PokerSquares
             // The textures and blades load on a second thread, so the title screen can draw
             // meanwhile. Update and Draw check isLoadingContent before touching anything loaded
             // there.
+            this.isLoadingContent = true;
+
             ThreadStart ts = new ThreadStart(loadContentRun);
             Thread thread = new Thread(ts);
             thread.Start();
-
-            this.isLoadingContent = true;
         }
 
         private void loadContentRun()
@@ -2931,6 +2931,7 @@ namespace PokerSquares
                         this.gameState == GameState.HighScoresScreen ||
                         this.gameState == GameState.GameTypeScreen ||
                         this.gameState == GameState.PauseScreen ||
+                        this.gameState == GameState.PlayingScreen ||
                         this.gameState == GameState.HowToPlayScreen)
                     {
                         this.mainMenuState = MainMenuState.SelectedBladeToPosition;

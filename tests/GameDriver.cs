@@ -90,7 +90,7 @@ namespace PokerSquares
             DateTime end = DateTime.Now.AddSeconds(seconds);
             while (!condition())
             {
-                Assert.True(DateTime.Now < end, "timed out; the screen shows: " + string.Join(" | ", Strings()));
+                Assert.True(DateTime.Now < end, "timed out; the screen shows: " + string.Join(" | ", Strings()) + " loading=" + Get<bool>("isLoadingContent") + " blades=" + (Get<object>("mainBlades") != null));
                 Game.RunOneFrame();
                 Thread.Sleep(1);
             }
@@ -118,6 +118,99 @@ namespace PokerSquares
                 Frames(60);
             }
             return this;
+        }
+
+        public Player[] Players()
+        {
+            return Get<Player[]>("players");
+        }
+
+        /// <summary>
+        /// Opens Play from the main menu, dismisses the trial note, joins the given humans (null
+        /// for the keyboard) and A.I. players, and starts the deal.
+        /// </summary>
+        public GameDriver StartGame(params PlayerIndex?[] humans)
+        {
+            return StartGame(humans, 0);
+        }
+
+        public GameDriver StartGame(PlayerIndex?[] humans, int aiPlayers)
+        {
+            Press(Keys.Enter);
+            if (Guide.IsTrialMode)
+            {
+                Assert.Contains("Note! The Trial Game Always Deals the Same Cards!", Strings());
+                Press(Keys.Enter);
+            }
+            foreach (PlayerIndex? pad in humans)
+            {
+                Tap(pad, Keys.Enter, Buttons.A);
+            }
+            for (int i = 0; i < aiPlayers; i++)
+            {
+                Press(Keys.X);
+            }
+            return Press(Keys.S).Frames(10);
+        }
+
+        /// <summary>
+        /// A key for the keyboard player (null), or a button on a pad, then two frames: one with
+        /// it down and one with it up.
+        /// </summary>
+        public GameDriver Tap(PlayerIndex? pad, Keys key, Buttons button)
+        {
+            if (pad.HasValue)
+            {
+                GamePad.Press(pad.Value, button);
+            }
+            else
+            {
+                Keyboard.Press(key);
+            }
+            return Frames(2);
+        }
+
+        /// <summary>
+        /// Moves the human's cursor to column i, row j and presses A.
+        /// </summary>
+        public GameDriver Place(PlayerIndex? pad, int i, int j)
+        {
+            int padIndex = pad.HasValue ? (int)pad.Value : -1;
+            Player player = Players().First(p => p != null && !p.IsAI && p.PadIndex == padIndex);
+            while (player.Cursor.i != i || player.Cursor.j != j)
+            {
+                if (player.Cursor.i < i)
+                {
+                    Tap(pad, Keys.Right, Buttons.DPadRight);
+                }
+                else if (player.Cursor.i > i)
+                {
+                    Tap(pad, Keys.Left, Buttons.DPadLeft);
+                }
+                else if (player.Cursor.j < j)
+                {
+                    Tap(pad, Keys.Down, Buttons.DPadDown);
+                }
+                else
+                {
+                    Tap(pad, Keys.Up, Buttons.DPadUp);
+                }
+            }
+            return Tap(pad, Keys.Enter, Buttons.A);
+        }
+
+        /// <summary>
+        /// The 25 squares row by row, left to right on even rows and back on odd ones.
+        /// </summary>
+        public static IEnumerable<Coordinate> Snake()
+        {
+            for (int j = 0; j < 5; j++)
+            {
+                for (int k = 0; k < 5; k++)
+                {
+                    yield return new Coordinate(j % 2 == 0 ? k : 4 - k, j);
+                }
+            }
         }
 
         public static List<string> Strings()
