@@ -70,6 +70,11 @@ namespace PokerSquares
         {
             Frames(300);
             Until(() => Strings().Contains("Exit"));
+            if (!Guide.IsTrialMode)
+            {
+                // The full game reads its saved data on a thread of its own.
+                Until(() => Get<bool>("saveHighScoresToDisk") || Get<List<DialogMessage>>("messagesToShow").Count > 0);
+            }
             return Frames(40);
         }
 
@@ -105,7 +110,7 @@ namespace PokerSquares
             foreach (Keys key in keys)
             {
                 Keyboard.Press(key);
-                Frames(60);
+                Frames(90);
             }
             return this;
         }
@@ -115,7 +120,7 @@ namespace PokerSquares
             foreach (Buttons button in buttons)
             {
                 GamePad.Press(pad, button);
-                Frames(60);
+                Frames(90);
             }
             return this;
         }
@@ -150,7 +155,7 @@ namespace PokerSquares
             {
                 Press(Keys.X);
             }
-            return Press(Keys.S).Frames(10);
+            return Press(Keys.S);
         }
 
         /// <summary>

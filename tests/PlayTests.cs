@@ -44,7 +44,7 @@ namespace PokerSquares
 
             d.Press(Keys.Escape, Keys.Escape, Keys.Escape);
             Assert.Equal(1, players.Count(p => p != null));
-            d.Press(Keys.S).Frames(10);
+            d.Press(Keys.S);
             Assert.Equal(GameState.PlayingScreen, d.Get<GameState>("gameState"));
             d.Press(Keys.Escape, Keys.X);
             d.Press(Keys.Enter, Keys.Escape, Keys.Escape);
@@ -152,7 +152,7 @@ namespace PokerSquares
         {
             GameDriver d = new GameDriver();
             PokerSquaresGame.settings.speedGameTime = 1;
-            PokerSquaresGame.settings.countDownTime = 1;
+
             d.ToMainMenu().StartGame(PlayerIndex.Two, PlayerIndex.Three);
             Player[] players = d.Players();
             Assert.Equal(PlayingScreenState.CountDown, d.Get<PlayingScreenState>("playingScreenState"));
