@@ -504,6 +504,7 @@ namespace PokerSquares
                 }
                 else if (this.inputStates.wasX())
                 {
+                    this.setGameState(GameState.AlgorithmScreen, gameTime);
                 }
             }
             else if (this.mainMenuState == MainMenuState.OtherBladesRetracting)
@@ -3948,15 +3949,17 @@ namespace PokerSquares
 
             // Algorithm enum values are used as array indices, so the enum must run 0 to 7 with no
             // gaps for these slots and (Algorithm)j below to line up.
-            this.algorithmScores = new AlgorithmScore[8];
-            this.algorithmScores[(int)Algorithm.FullHousesThenPairs] = new AlgorithmScore("FullHousesThenPairs");
-            this.algorithmScores[(int)Algorithm.FullHousesThenFlushes] = new AlgorithmScore("FullHousesThenFlushes");
-            this.algorithmScores[(int)Algorithm.FlushesThenVerticalNumbers] = new AlgorithmScore("FlushVertNums");
-            this.algorithmScores[(int)Algorithm.LastRowVerticalThenFlushesThenVerticalNumbers] = new AlgorithmScore("LastRowFlushVertNums");
-            this.algorithmScores[(int)Algorithm.StraightsThenPairs] = new AlgorithmScore("StraightsThenPairs");
-            this.algorithmScores[(int)Algorithm.FlushesThenVerticalNumbersSquash] = new AlgorithmScore("FlushVertNumsSquash");
-            this.algorithmScores[(int)Algorithm.LastRowVerticalThenFlushesThenVerticalNumbersSquash] = new AlgorithmScore("LastRowFlushVertNumsSquash");
-            this.algorithmScores[(int)Algorithm.StraightsThenFlushes] = new AlgorithmScore("StraightsThenFlushes");
+            AlgorithmScore[] algorithmScores = new AlgorithmScore[8];
+            algorithmScores[(int)Algorithm.FullHousesThenPairs] = new AlgorithmScore("FullHousesThenPairs");
+            algorithmScores[(int)Algorithm.FullHousesThenFlushes] = new AlgorithmScore("FullHousesThenFlushes");
+            algorithmScores[(int)Algorithm.FlushesThenVerticalNumbers] = new AlgorithmScore("FlushVertNums");
+            algorithmScores[(int)Algorithm.LastRowVerticalThenFlushesThenVerticalNumbers] = new AlgorithmScore("LastRowFlushVertNums");
+            algorithmScores[(int)Algorithm.StraightsThenPairs] = new AlgorithmScore("StraightsThenPairs");
+            algorithmScores[(int)Algorithm.FlushesThenVerticalNumbersSquash] = new AlgorithmScore("FlushVertNumsSquash");
+            algorithmScores[(int)Algorithm.LastRowVerticalThenFlushesThenVerticalNumbersSquash] = new AlgorithmScore("LastRowFlushVertNumsSquash");
+            algorithmScores[(int)Algorithm.StraightsThenFlushes] = new AlgorithmScore("StraightsThenFlushes");
+            // Published only once filled, so the draw on the main thread never meets an empty slot.
+            this.algorithmScores = algorithmScores;
 
             this.algorithmHands = new Hand[8];
             for (int i = 0; i < algorithmHands.Length; i++)
