@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -89,34 +90,34 @@ namespace PokerSquares
         }
 
         [Fact]
-        public void AIPlayerPlacesByItsAlgorithmAndTheDifferenceWinsTheGame()
+        public void AIPlayersPlaceByTheirAlgorithmAndTheDifferenceWinsTheGame()
         {
             GameDriver d = new GameDriver();
             PokerSquaresGame.settings.winScoreUK = 5;
-            d.ToMainMenu().StartGame(new PlayerIndex?[] { null }, 1);
+            d.ToMainMenu().StartGame(new PlayerIndex?[] { null }, 2);
+            Assert.Equal(Enumerable.Repeat(40, 75), SpriteBatch.LastFrame.Where(c => c.Texture != null && c.Texture.ToString() == "cards\\cardbase").Select(c => c.Destination.Value.Height));
             Player human = d.Players()[0];
-            Player ai = d.Players()[1];
+            Player[] ais = d.Players().Skip(1).Take(2).ToArray();
             Hand expected = new Hand();
             foreach (Coordinate c in GameDriver.Snake())
             {
                 d.Place(null, c.i, c.j);
-                expected.placeCardByAlgorithm(human.Hand.getCard(c), d.Game.computerLevelToAlgorithm(ai.ComputerLevel));
+                expected.placeCardByAlgorithm(human.Hand.getCard(c), d.Game.computerLevelToAlgorithm(ComputerLevel.Easiest));
             }
             for (int i = 0; i < 5; i++)
             {
                 for (int j = 0; j < 5; j++)
                 {
-                    Assert.Equal(expected.getCard(i, j).number + "" + expected.getCard(i, j).suit, ai.Hand.getCard(i, j).number + "" + ai.Hand.getCard(i, j).suit);
+                    Assert.All(ais, ai => Assert.Equal(expected.getCard(i, j).number + "" + expected.getCard(i, j).suit, ai.Hand.getCard(i, j).number + "" + ai.Hand.getCard(i, j).suit));
                 }
             }
-            int difference = ai.Hand.getScore(ScoringSystem.UK) - human.Hand.getScore(ScoringSystem.UK);
+            int difference = expected.getScore(ScoringSystem.UK) - human.Hand.getScore(ScoringSystem.UK);
             Assert.True(difference >= 5);
 
             d.Until(() => d.Get<PlayingScreenState>("playingScreenState") == PlayingScreenState.WaitingForA);
             d.Press(Keys.Enter);
-            Assert.Equal(0, human.Score);
-            Assert.Equal(difference, ai.Score);
-            Assert.Contains("A.I.", GameDriver.Strings().SkipWhile(s => s != "The Winner!"));
+            Assert.Equal(new[] { 0, difference, difference }, d.Players().Take(3).Select(p => p.Score));
+            Assert.Equal(new[] { "The Winners!", "A.I.", "A.I.", "to continue" }, GameDriver.Strings().SkipWhile(s => s != "The Winners!"));
             d.Press(Keys.Enter, Keys.Enter, Keys.Enter);
             Assert.Equal(GameState.MainMenuScreen, d.Get<GameState>("gameState"));
         }
