@@ -1051,7 +1051,7 @@ namespace PokerSquares
                     lastPlayer.ComputerLevel = computerLevel;
                     lastPlayer.GamerPic = t2dAIGamerPics[(int)computerLevel];
                 }
-                else if (inputStates.wasStart())
+                else if (inputStates.wasStart() && nPlayers > 0)
                 {
                     SoundManager.playCue(Sound.PlayGame);
 

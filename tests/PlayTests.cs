@@ -19,8 +19,9 @@ namespace PokerSquares
             GameDriver d = new GameDriver().ToMainMenu();
             d.Press(Keys.Enter);
             Assert.Contains("Note! The Trial Game Always Deals the Same Cards!", GameDriver.Strings());
-            d.Press(Keys.Enter).Press(Keys.X);
+            d.Press(Keys.Enter).Press(Keys.X).Press(Keys.S);
             Assert.Null(d.Players()[0]);
+            Assert.Equal(GameState.GameTypeScreen, d.Get<GameState>("gameState"));
 
             d.Press(PlayerIndex.Two, Buttons.A);
             AudioEngine.CuesPlayed.Clear();
