@@ -95,7 +95,7 @@ namespace PokerSquares
             DateTime end = DateTime.Now.AddSeconds(seconds);
             while (!condition())
             {
-                Assert.True(DateTime.Now < end, "timed out; the screen shows: " + string.Join(" | ", Strings()) + " loading=" + Get<bool>("isLoadingContent") + " blades=" + (Get<object>("mainBlades") != null));
+                Assert.True(DateTime.Now < end, "timed out; the screen shows: " + string.Join(" | ", Strings()));
                 Game.RunOneFrame();
                 Thread.Sleep(1);
             }
