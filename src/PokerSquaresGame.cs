@@ -358,90 +358,95 @@ namespace PokerSquares
                 startedSound = true;
             }
 
-            // This reports a lost storage device only once, on the frame it disconnects.
-            // storageDeviceWasConnected is set again only by a successful load.
-            if (storageDevice != null && storageDeviceWasConnected && !storageDevice.IsConnected)
+            // The load and save threads insert and remove messages too, so the frame's reads and
+            // changes of the message list hold its lock.
+            lock (this.messagesToShow)
             {
-                this.messagesToShow.Insert(0, new DialogMessage("Storage Device Disconnected!", " Game Saves are Disabled!", true, Sound.NotAllowed));
-                storageDeviceWasConnected = false;
-            }
-
-            if (!isLoadingContent)
-            {
-                // Input and state updates wait for both content loading and the 5 s splash. Draw
-                // shows the loading title over the same period.
-                if (gameTime.TotalRealTime.TotalMilliseconds >= this.splashtimeMS)
+                // This reports a lost storage device only once, on the frame it disconnects.
+                // storageDeviceWasConnected is set again only by a successful load.
+                if (storageDevice != null && storageDeviceWasConnected && !storageDevice.IsConnected)
                 {
-                    // The storage selector is offered once, after the splash, and only in the full
-                    // game. If the Guide is showing, the attempt waits for a later frame.
-                    if (!initialLoadAttempted && !Guide.IsTrialMode && !Guide.IsVisible)
-                    {
-                        initialLoadAttempted = true;
-                        loadSettingsAndHighScores();
-                    }
-               
-                    this.inputStates.updateStates();
+                    this.messagesToShow.Insert(0, new DialogMessage("Storage Device Disconnected!", " Game Saves are Disabled!", true, Sound.NotAllowed));
+                    storageDeviceWasConnected = false;
+                }
 
-                    // While any message is queued, it takes all input and the current screen does
-                    // not update at all. Only A dismisses a message, and only when it shows the
-                    // continue button, so saving messages without the button cannot be dismissed
-                    // by the player.
-                    if (messagesToShow.Count > 0)
+                if (!isLoadingContent)
+                {
+                    // Input and state updates wait for both content loading and the 5 s splash. Draw
+                    // shows the loading title over the same period.
+                    if (gameTime.TotalRealTime.TotalMilliseconds >= this.splashtimeMS)
                     {
-                        // Index 0 is the message on screen. Errors are inserted at the front to be
-                        // seen first, and game-over and high-score messages are appended to show
-                        // in order.
-                        DialogMessage showing = this.messagesToShow[0];
-
-                        if (inputStates.wasA() && showing.ShowContinueButton)
+                        // The storage selector is offered once, after the splash, and only in the full
+                        // game. If the Guide is showing, the attempt waits for a later frame.
+                        if (!initialLoadAttempted && !Guide.IsTrialMode && !Guide.IsVisible)
                         {
-                            showing.stopSound();
-                            SoundManager.playCue(Sound.SelectA);
-                            this.messagesToShow.RemoveAt(0);
+                            initialLoadAttempted = true;
+                            loadSettingsAndHighScores();
                         }
-                    }
-                    else
-                    {
-                        switch (this.gameState)
+               
+                        this.inputStates.updateStates();
+
+                        // While any message is queued, it takes all input and the current screen does
+                        // not update at all. Only A dismisses a message, and only when it shows the
+                        // continue button, so saving messages without the button cannot be dismissed
+                        // by the player.
+                        if (messagesToShow.Count > 0)
                         {
-                            case GameState.MainMenuScreen:
-                                this.updateMainMenuScreen(gameTime);
-                                break;
-                            case GameState.HighScoresScreen:
-                                this.updateHighScoresScreen(gameTime);
-                                break;
-                            case GameState.HowToPlayScreen:
-                                this.updateHowToPlayScreen(gameTime);
-                                break;
-                            case GameState.OptionsScreen:
-                                this.updateOptionsScreen(gameTime);
-                                break;
-                            case GameState.CreditsScreen:
-                                this.updateCreditsScreen(gameTime);
-                                break;
-                            case GameState.ExitConfirmScreen:
-                                this.updateExitConfirmScreen(gameTime);
-                                break;
-                            case GameState.GameTypeScreen:
-                                this.updateGameTypeScreen(gameTime);
-                                break;
-                            case GameState.PlayingScreen:
-                                this.updatePlayingScreen(gameTime);
-                                break;
-                            case GameState.PauseScreen:
-                                this.updatePauseScreen(gameTime);
-                                break;
-                            case GameState.BuyNowScreen:
-                                this.updateBuyNowScreen(gameTime);
-                                break;
-                            case GameState.AlgorithmScreen:
-                                this.updateAlgorithmScreen(gameTime);
-                                break;
-                            case GameState.DebugScreen:
-                                this.updateDebugScreen(gameTime);
-                                break;
-                            default:
-                                throw new Exception("Unknown game state " + this.gameState);
+                            // Index 0 is the message on screen. Errors are inserted at the front to be
+                            // seen first, and game-over and high-score messages are appended to show
+                            // in order.
+                            DialogMessage showing = this.messagesToShow[0];
+
+                            if (inputStates.wasA() && showing.ShowContinueButton)
+                            {
+                                showing.stopSound();
+                                SoundManager.playCue(Sound.SelectA);
+                                this.messagesToShow.RemoveAt(0);
+                            }
+                        }
+                        else
+                        {
+                            switch (this.gameState)
+                            {
+                                case GameState.MainMenuScreen:
+                                    this.updateMainMenuScreen(gameTime);
+                                    break;
+                                case GameState.HighScoresScreen:
+                                    this.updateHighScoresScreen(gameTime);
+                                    break;
+                                case GameState.HowToPlayScreen:
+                                    this.updateHowToPlayScreen(gameTime);
+                                    break;
+                                case GameState.OptionsScreen:
+                                    this.updateOptionsScreen(gameTime);
+                                    break;
+                                case GameState.CreditsScreen:
+                                    this.updateCreditsScreen(gameTime);
+                                    break;
+                                case GameState.ExitConfirmScreen:
+                                    this.updateExitConfirmScreen(gameTime);
+                                    break;
+                                case GameState.GameTypeScreen:
+                                    this.updateGameTypeScreen(gameTime);
+                                    break;
+                                case GameState.PlayingScreen:
+                                    this.updatePlayingScreen(gameTime);
+                                    break;
+                                case GameState.PauseScreen:
+                                    this.updatePauseScreen(gameTime);
+                                    break;
+                                case GameState.BuyNowScreen:
+                                    this.updateBuyNowScreen(gameTime);
+                                    break;
+                                case GameState.AlgorithmScreen:
+                                    this.updateAlgorithmScreen(gameTime);
+                                    break;
+                                case GameState.DebugScreen:
+                                    this.updateDebugScreen(gameTime);
+                                    break;
+                                default:
+                                    throw new Exception("Unknown game state " + this.gameState);
+                            }
                         }
                     }
                 }
@@ -1528,7 +1533,10 @@ namespace PokerSquares
                 } 
 
                 // now bring up the topmost message, if any
-                this.drawNextMessage();
+                lock (this.messagesToShow)
+                {
+                    this.drawNextMessage();
+                }
             }
 
             spriteBatch.End();
@@ -2347,7 +2355,7 @@ namespace PokerSquares
                     cy += 16;
                     int wx = cx;
                     // The first winner is placed so the row of winners, 2.2 columns apart, is
-                    // centred. Four winners keep the single-winner start.
+                    // centred.
                     if (winners.Count == 2)
                     {
                         wx = cx - (int)(1.2 * COLUMN_WIDTH);
@@ -2355,6 +2363,10 @@ namespace PokerSquares
                     if (winners.Count == 3)
                     {
                         wx = cx - (int)(2.2 * COLUMN_WIDTH);
+                    }
+                    if (winners.Count == 4)
+                    {
+                        wx = cx - (int)(3.3 * COLUMN_WIDTH);
                     }
                     for (int i = 0; i < winners.Count; i++)
                     {
@@ -3773,7 +3785,16 @@ namespace PokerSquares
             {
                 // This runs on the load thread and inserts into the shared message list that
                 // Update and Draw read.
-                this.messagesToShow.Insert(0, new DialogMessage("Load of Game Data Failed", "Exception while trying to read the files", true, Sound.NotAllowed));
+                lock (this.messagesToShow)
+                {
+                    this.messagesToShow.Insert(0, new DialogMessage("Load of Game Data Failed", "Exception while trying to read the files", true, Sound.NotAllowed));
+                }
+                // Saving is switched on just before the music starts, so while it is off the
+                // music has not started yet.
+                if (!saveSettingsToDisk)
+                {
+                    this.setSoundLevelsPlayMusic();
+                }
             }
         }
 
@@ -3838,7 +3859,10 @@ namespace PokerSquares
             // This message has no continue button, so it blocks input until the write finishes. It
             // is removed by reference afterwards, whichever messages were inserted meanwhile.
             DialogMessage saveMessage = new DialogMessage("Saving Settings: Do not switch off", null, false);
-            this.messagesToShow.Insert(0, saveMessage);
+            lock (this.messagesToShow)
+            {
+                this.messagesToShow.Insert(0, saveMessage);
+            }
             try
             {
                 using (StorageContainer container = storageDevice.OpenContainer(STORAGE_TITLE))
@@ -3855,9 +3879,15 @@ namespace PokerSquares
             }
             catch (Exception)
             {
-                this.messagesToShow.Insert(0, new DialogMessage("Save of Settings Failed", "Exception while trying to save", true, Sound.NotAllowed));
+                lock (this.messagesToShow)
+                {
+                    this.messagesToShow.Insert(0, new DialogMessage("Save of Settings Failed", "Exception while trying to save", true, Sound.NotAllowed));
+                }
             }
-            this.messagesToShow.Remove(saveMessage);
+            lock (this.messagesToShow)
+            {
+                this.messagesToShow.Remove(saveMessage);
+            }
         }
 
         private void saveHighScoreTables()
@@ -3917,7 +3947,10 @@ namespace PokerSquares
             // Same blocking pattern as saveSettingsRun: the message shows for the whole write,
             // then is removed by reference.
             DialogMessage saveMessage = new DialogMessage("Saving High Scores: Do not switch off", null, false);
-            this.messagesToShow.Insert(0, saveMessage);
+            lock (this.messagesToShow)
+            {
+                this.messagesToShow.Insert(0, saveMessage);
+            }
 
             try
             {
@@ -3933,9 +3966,15 @@ namespace PokerSquares
             }
             catch (Exception)
             {
-                this.messagesToShow.Insert(0, new DialogMessage("Save of High Scores Failed", "Exception while trying to save", true, Sound.NotAllowed));
+                lock (this.messagesToShow)
+                {
+                    this.messagesToShow.Insert(0, new DialogMessage("Save of High Scores Failed", "Exception while trying to save", true, Sound.NotAllowed));
+                }
             }
-            this.messagesToShow.Remove(saveMessage);
+            lock (this.messagesToShow)
+            {
+                this.messagesToShow.Remove(saveMessage);
+            }
         }
 
         /// <summary>

@@ -224,11 +224,9 @@ namespace PokerSquares
             else
             {
                 soundEffectsLevel++;
+                SoundManager.setSoundFXVolume(soundEffectsLevel);
+                SoundManager.playCue(sound);
             }
-            // These run even at the maximum, so the sound still plays when the level cannot rise,
-            // unlike every other setting.
-            SoundManager.setSoundFXVolume(soundEffectsLevel);
-            SoundManager.playCue(sound);
         }
 
         public void decrementComputerLevel()
