@@ -101,21 +101,21 @@ namespace PokerSquares {
 
         public void placeCardByAlgorithm(Card c, Algorithm algorithm) {
             if (algorithm == Algorithm.FlushesThenVerticalNumbers) {
-                placeCardByAlgorithm0(c, algorithm);
+                placeCardAimingAtFlushes(c, algorithm);
             } else if (algorithm == Algorithm.FlushesThenVerticalNumbersSquash) {
-                placeCardByAlgorithm0(c, algorithm);
+                placeCardAimingAtFlushes(c, algorithm);
             } else if (algorithm == Algorithm.LastRowVerticalThenFlushesThenVerticalNumbers) {
-                placeCardByAlgorithm0(c, algorithm);
+                placeCardAimingAtFlushes(c, algorithm);
             } else if (algorithm == Algorithm.LastRowVerticalThenFlushesThenVerticalNumbersSquash) {
-                placeCardByAlgorithm0(c, algorithm);
+                placeCardAimingAtFlushes(c, algorithm);
             } else if (algorithm == Algorithm.FullHousesThenPairs) {
-                placeCardByAlgorithm1(c, algorithm);
+                placeCardAimingAtFullHouses(c, algorithm);
             } else if (algorithm == Algorithm.FullHousesThenFlushes) {
-                placeCardByAlgorithm1(c, algorithm);
+                placeCardAimingAtFullHouses(c, algorithm);
             } else if (algorithm == Algorithm.StraightsThenPairs) {
-                placeCardByAlgorithm2(c, algorithm);
+                placeCardAimingAtStraights(c, algorithm);
             } else if (algorithm == Algorithm.StraightsThenFlushes) {
-                placeCardByAlgorithm2(c, algorithm);
+                placeCardAimingAtStraights(c, algorithm);
             } else {
                 throw new System.Exception("Unknown Algorithm " + algorithm + " in placeCardByAlgorithm");
             }
@@ -183,17 +183,17 @@ namespace PokerSquares {
             //Bubble sort hand.
             for (int i = 5; i > 1; i--) {
                 for (int j = 0; j < (i - 1); j++) {
-                    bool cardJMoreValuableThanCardJ = false;
+                    bool cardJMoreValuableThanNextCard = false;
                     if (hand[j + 1] == null) {
-                        cardJMoreValuableThanCardJ = false;
+                        cardJMoreValuableThanNextCard = false;
                     } else if (hand[j] == null) {
-                        cardJMoreValuableThanCardJ = true;
+                        cardJMoreValuableThanNextCard = true;
                     } else {
                         if (hand[j].number > hand[j + 1].number) {
-                            cardJMoreValuableThanCardJ = true;
+                            cardJMoreValuableThanNextCard = true;
                         }
                     }
-                    if (cardJMoreValuableThanCardJ) {
+                    if (cardJMoreValuableThanNextCard) {
                         Card temp = hand[j + 1];
                         hand[j + 1] = hand[j];
                         hand[j] = temp;
@@ -299,11 +299,11 @@ namespace PokerSquares {
             CardSuit suit = c0.suit;
 
             for (int i = 1; i < 5; i++) {
-                Card cards = hand[i];
-                if (cards == null) {
+                Card card = hand[i];
+                if (card == null) {
                     return false;
                 }
-                if (cards.suit != suit) {
+                if (card.suit != suit) {
                     return false;
                 }
             }
@@ -485,9 +485,9 @@ namespace PokerSquares {
         /// </summary>
         private bool colHasOneInstanceOfOneNumber(int i) {
             int n = -1;
-            Card[] cols = placedCards[i];
-            for (int j = 0; j < cols.Length; j++) {
-                Card c = cols[j];
+            Card[] col = placedCards[i];
+            for (int j = 0; j < col.Length; j++) {
+                Card c = col[j];
                 if (n == -1) {
                     if (c != null) {
                         n = c.number;
@@ -582,11 +582,11 @@ namespace PokerSquares {
             return count;
         }
 
-        private bool isRowOfSuit(int row, CardSuit suite) {
+        private bool isRowOfSuit(int row, CardSuit suit) {
             for (int i = 0; i < 5; i++) {
                 Card c = placedCards[i][row];
                 if (c != null) {
-                    if (c.suit != suite) {
+                    if (c.suit != suit) {
                         return false;
                     }
                 }
@@ -594,11 +594,11 @@ namespace PokerSquares {
             return true;
         }
 
-        private bool isColOfSuit(int col, CardSuit suite) {
+        private bool isColOfSuit(int col, CardSuit suit) {
             for (int i = 0; i < 5; i++) {
                 Card c = placedCards[col][i];
                 if (c != null) {
-                    if (c.suit != suite) {
+                    if (c.suit != suit) {
                         return false;
                     }
                 }
@@ -756,7 +756,7 @@ namespace PokerSquares {
         }
 
         //Algorithm aimed at Flushes.
-        private void placeCardByAlgorithm0(Card c, Algorithm algorithm) {
+        private void placeCardAimingAtFlushes(Card c, Algorithm algorithm) {
             Coordinate coord = new Coordinate(-1, -1);
 
             if ((algorithm == Algorithm.LastRowVerticalThenFlushesThenVerticalNumbers) || 
@@ -797,7 +797,7 @@ namespace PokerSquares {
             }
 
             if (coord.j == -1) {
-                throw new System.Exception("Could not find row in placeCardByAlgorithm0");
+                throw new System.Exception("Could not find row in placeCardAimingAtFlushes");
             }
 
             if (coord.i == -1) {
@@ -830,14 +830,14 @@ namespace PokerSquares {
             }
 
             if (coord.i == -1) {
-                throw new System.Exception("Could not find column in placeCardByAlgorithm0");
+                throw new System.Exception("Could not find column in placeCardAimingAtFlushes");
             }
 
             placeCardAndScore(coord, c);
         }
 
         //Algorithm aimed at Full Houses.
-        private void placeCardByAlgorithm1(Card c, Algorithm algorithm) {
+        private void placeCardAimingAtFullHouses(Card c, Algorithm algorithm) {
             Coordinate coord = new Coordinate(-1, -1);
 
             //place card in row with two cards with the same number
@@ -866,7 +866,7 @@ namespace PokerSquares {
             }
 
             if (coord.j == -1) {
-                throw new System.Exception("Could not find row in placeCardByAlgorithm1");
+                throw new System.Exception("Could not find row in placeCardAimingAtFullHouses");
             }
 
             if (coord.i == -1) {
@@ -897,14 +897,14 @@ namespace PokerSquares {
             }
 
             if (coord.i == -1) {
-                throw new System.Exception("Could not find column in placeCardByAlgorithm1");
+                throw new System.Exception("Could not find column in placeCardAimingAtFullHouses");
             }
 
             placeCardAndScore(coord, c);
         }
 
         //Algorithm aimed at Straights (and Flushes).
-        private void placeCardByAlgorithm2(Card c, Algorithm algorithm) {
+        private void placeCardAimingAtStraights(Card c, Algorithm algorithm) {
             Coordinate coord = new Coordinate(-1, -1);
 
             //place card in a row that might be a straight
@@ -931,7 +931,7 @@ namespace PokerSquares {
             }
 
             if (coord.j == -1) {
-                throw new System.Exception("Could not find row in placeCardByAlgorithm2");
+                throw new System.Exception("Could not find row in placeCardAimingAtStraights");
             }
 
             if (coord.i == -1) {
@@ -962,7 +962,7 @@ namespace PokerSquares {
             }
 
             if (coord.i == -1) {
-                throw new System.Exception("Could not find column in placeCardByAlgorithm2");
+                throw new System.Exception("Could not find column in placeCardAimingAtStraights");
             }
 
             placeCardAndScore(coord, c);
