@@ -2035,12 +2035,12 @@ namespace PokerSquares
 
                 totalY += 40;
 
-                String training = "Controller " + (player.PadIndex + 1);
+                String controllerOrLevel = "Controller " + (player.PadIndex + 1);
                 if (player.IsAI)
                 {
-                    training = this.computerLevelToOpponentName(player.ComputerLevel);
+                    controllerOrLevel = this.computerLevelToOpponentName(player.ComputerLevel);
                 }
-                drawStringCentreXYWithinLimits(training, x, totalY, (int)(COLUMN_WIDTH * 1.8), 40, fadeWhite);
+                drawStringCentreXYWithinLimits(controllerOrLevel, x, totalY, (int)(COLUMN_WIDTH * 1.8), 40, fadeWhite);
 
                 totalY += 40;
                 if (player.IsAI && playerIndex == numberPlayers - 1)
@@ -2396,18 +2396,18 @@ namespace PokerSquares
 
         private void drawPlayer(Player player, Boolean onRight, Boolean onBottom, Boolean halfSize, Boolean drawScore, int x, int y)
         {
-            // w divides all vertical sizes. It is 2 for half-height grids, and all widths stay
-            // full size.
-            int w = 1;
+            // vScale divides all vertical sizes. It is 2 for half-height grids, and all widths
+            // stay full size.
+            int vScale = 1;
             if (halfSize)
             {
-                w = 2;
+                vScale = 2;
             }
 
             int bx = x - 12;
             int by = y - 12;
             int bw = 6 * COLUMN_WIDTH + 12;
-            int bh = (6 * ROW_HEIGHT / w) + 12;
+            int bh = (6 * ROW_HEIGHT / vScale) + 12;
             // Right-hand grids grow their border leftwards by a column, so their row scores and
             // avatar fit on the inner side.
             if (onRight)
@@ -2418,12 +2418,12 @@ namespace PokerSquares
             this.drawBorderedArea(bx, by, bw, bh, 0.5f);
 
             int ax = x - 18;
-            int ay = y - (18 / w);
+            int ay = y - (18 / vScale);
             if (halfSize)
             {
                 ay -= 2;
             }
-            spriteBatch.Draw(t2dPlayingArea, new Rectangle(ax, ay, 5 * COLUMN_WIDTH + 30, 5 * ROW_HEIGHT / w + 32 / w + (halfSize ? 4 : 0)), Color.White);
+            spriteBatch.Draw(t2dPlayingArea, new Rectangle(ax, ay, 5 * COLUMN_WIDTH + 30, 5 * ROW_HEIGHT / vScale + 32 / vScale + (halfSize ? 4 : 0)), Color.White);
 
             if (player.Cursor != null && !player.Played && !player.IsAI)
             {
@@ -2431,9 +2431,9 @@ namespace PokerSquares
                 int cx = x + (player.Cursor.i * COLUMN_WIDTH) - 6;
                 // The glow is a bit larger than the card and set back by 6 pixels, less at half
                 // height, so it frames the cursor square.
-                int cy = y + (player.Cursor.j * ROW_HEIGHT / w) - (6 / w) - (halfSize ? 1 : 0);
+                int cy = y + (player.Cursor.j * ROW_HEIGHT / vScale) - (6 / vScale) - (halfSize ? 1 : 0);
                 int cw = CARD_WIDTH + 12;
-                int ch = CARD_HEIGHT / w + (13 / w) + (halfSize ? 2 : 0);
+                int ch = CARD_HEIGHT / vScale + (13 / vScale) + (halfSize ? 2 : 0);
                 spriteBatch.Draw(t2dCardGlow, new Rectangle(cx, cy, cw, ch), Color.Black);
             }
 
@@ -2443,9 +2443,9 @@ namespace PokerSquares
                 {
                     Card card = player.Hand.getCard(i, j);
                     int dx = x + (i * COLUMN_WIDTH);
-                    int dy = y + (j * ROW_HEIGHT / w);
+                    int dy = y + (j * ROW_HEIGHT / vScale);
                     int dw = CARD_WIDTH;
-                    int dh = CARD_HEIGHT / w;
+                    int dh = CARD_HEIGHT / vScale;
                     if (card != null)
                     {
                         drawCardAtXY(card, dx, dy, halfSize);
@@ -2467,7 +2467,7 @@ namespace PokerSquares
                 s = "" + player.Hand.getRowScore(j, settings.scoringSystem);
                 // Row scores sit in the middle of each row, to the right of a left grid or to the
                 // left of a right grid.
-                sy = y + (((int)(0.5 * ROW_HEIGHT) + j * ROW_HEIGHT) / w);
+                sy = y + (((int)(0.5 * ROW_HEIGHT) + j * ROW_HEIGHT) / vScale);
                 if (onRight)
                 {
                     sx = x - (int)(0.5 * COLUMN_WIDTH);
@@ -2484,7 +2484,7 @@ namespace PokerSquares
             {
                 s = "" + player.Hand.getColScore(i, settings.scoringSystem);
                 sx = x + (int)(0.5 * COLUMN_WIDTH) + i * COLUMN_WIDTH;
-                sy = y + (int)(5.5 * ROW_HEIGHT) / w;
+                sy = y + (int)(5.5 * ROW_HEIGHT) / vScale;
                 this.drawStringCentreXY(s, sx, sy, Color.White);
             }
 
@@ -2498,7 +2498,7 @@ namespace PokerSquares
             {
                 sx = x + (int)(5.5 * COLUMN_WIDTH) - 6;
             }
-            sy = y + (int)(5.5 * ROW_HEIGHT) / w;
+            sy = y + (int)(5.5 * ROW_HEIGHT) / vScale;
             this.drawStringCentreXY(s, sx, sy, Color.Gold);
 
             // the avatar
@@ -3333,16 +3333,15 @@ namespace PokerSquares
                 int s3x = s1x;
                 int s3y = s2y;
 
-                int scoreTargetOffset = 40;
+                int targetDuration = 40;
                 // For example, with ROW_HEIGHT 91, this is 277 pixels at full size, or 140 with
                 // half-height grids (273 / 2 = 136, plus 4).
                 int scoreMoveTargetY = 3 * ROW_HEIGHT / vScale + 4;
 
                 this.movingScores[0] = new MovingScore(players[0].Hand.getScore(settings.scoringSystem), s0x, s0y);
-                // The fourth argument is the MovingScore step count passed as targetDuration
-                // elsewhere. All scores use the same count, so they arrive together, and callers
-                // test only movingScores[0].haveArrived().
-                this.movingScores[0].moveScoreTo(s0x - 3 * COLUMN_WIDTH + 2, s0y - scoreMoveTargetY, scoreTargetOffset);
+                // targetDuration is the MovingScore step count. All scores use the same count,
+                // so they arrive together, and callers test only movingScores[0].haveArrived().
+                this.movingScores[0].moveScoreTo(s0x - 3 * COLUMN_WIDTH + 2, s0y - scoreMoveTargetY, targetDuration);
 
                 // Slots are cleared first so that a stale score from a larger earlier game is
                 // neither drawn nor added.
@@ -3356,19 +3355,19 @@ namespace PokerSquares
                 if (player != null)
                 {
                     this.movingScores[1] = new MovingScore(player.Hand.getScore(settings.scoringSystem), s1x, s1y);
-                    this.movingScores[1].moveScoreTo(s1x + 3 * COLUMN_WIDTH - 4, s1y - scoreMoveTargetY, scoreTargetOffset);
+                    this.movingScores[1].moveScoreTo(s1x + 3 * COLUMN_WIDTH - 4, s1y - scoreMoveTargetY, targetDuration);
 
                     player = players[2];
                     if (player != null)
                     {
                         this.movingScores[2] = new MovingScore(player.Hand.getScore(settings.scoringSystem), s2x, s2y);
-                        this.movingScores[2].moveScoreTo(s2x - 3 * COLUMN_WIDTH + 2, s2y - scoreMoveTargetY, scoreTargetOffset);
+                        this.movingScores[2].moveScoreTo(s2x - 3 * COLUMN_WIDTH + 2, s2y - scoreMoveTargetY, targetDuration);
 
                         player = players[3];
                         if (player != null)
                         {
                             this.movingScores[3] = new MovingScore(player.Hand.getScore(settings.scoringSystem), s3x, s3y);
-                            this.movingScores[3].moveScoreTo(s3x + 3 * COLUMN_WIDTH - 4, s3y - scoreMoveTargetY, scoreTargetOffset);
+                            this.movingScores[3].moveScoreTo(s3x + 3 * COLUMN_WIDTH - 4, s3y - scoreMoveTargetY, targetDuration);
                         }
                     }
                 }
