@@ -45,21 +45,21 @@ namespace PokerSquares {
 
             // Overrides the 0 set by randomize, so the first batch of items starts at mixed
             // opacities. Items that respawn later always fade in from 0.
-            visible = ((float)random.NextDouble())*1.0f;
+            visible = (float)random.NextDouble();
         }
 
         private void randomize() {
             // Next(max) is exclusive, so the start position lies in [0, maxposX) by [0, maxposY).
-            position = new Vector2(((float)random.Next(maxposX)), ((float)random.Next(maxposY)));
+            position = new Vector2(random.Next(maxposX), random.Next(maxposY));
             // Each velocity component lies in [-1, 1) pixels per update.
-            positionDelta = new Vector2(((float)random.Next(-1000, 1000)) / 1000f, ((float)random.Next(-1000, 1000)) / 1000f);
+            positionDelta = new Vector2(random.Next(-1000, 1000) / 1000f, random.Next(-1000, 1000) / 1000f);
 
             rotation = 0;
             rotationDelta = 0;
 
             scale = 1f;
             // The growth rate lies between 0 and 99/30000, about 0.0033 per update.
-            scaleDelta = ((float)random.Next(0, 100)) / (3000.0f * 10.0f);
+            scaleDelta = random.Next(0, 100) / 30000.0f;
 
             visible = 0.0f;
             // At 0.002 per update, a full fade from 0 to 1 takes 500 updates.

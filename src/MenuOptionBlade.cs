@@ -233,13 +233,13 @@ namespace PokerSquares
         /// </summary>
         public void draw(SpriteBatch spriteBatch, SpriteFont spriteFont)
         {
-            draw(spriteBatch, spriteFont, (byte) 255);
+            draw(spriteBatch, spriteFont, 255);
         }
         public void draw(SpriteBatch spriteBatch, SpriteFont spriteFont, byte fade)
         {
-            Color white = new Microsoft.Xna.Framework.Graphics.Color(Color.White, fade);
-            Color black = new Microsoft.Xna.Framework.Graphics.Color(Color.Black, fade);
-            Color grey = new Microsoft.Xna.Framework.Graphics.Color((byte)187, (byte)187, (byte)187, fade);
+            Color white = new Color(Color.White, fade);
+            Color black = new Color(Color.Black, fade);
+            Color grey = new Color(187, 187, 187, fade);
 
             // Unselected blades are tinted grey, and the selected one is drawn untinted.
             if (selected)
@@ -256,7 +256,7 @@ namespace PokerSquares
                 Color c = white;
                 if (!applicable)
                 {
-                    c = new Microsoft.Xna.Framework.Graphics.Color(Color.Gray, fade);
+                    c = new Color(Color.Gray, fade);
                 }
 
                 spriteBatch.DrawString(spriteFont, text, new Vector2(text_offset, currentPos.Y - 6), 
@@ -281,7 +281,7 @@ namespace PokerSquares
                 Color c = white;
                 if (!applicable)
                 {
-                    c = new Microsoft.Xna.Framework.Graphics.Color(Color.Gray, fade);
+                    c = new Color(Color.Gray, fade);
                 }
                 spriteBatch.DrawString(spriteFont, text, new Vector2(label_text_offset, currentPos.Y - 6),
                     c);

@@ -1027,7 +1027,7 @@ namespace PokerSquares
                 {
                     Player lastPlayer = players[nPlayers - 1];
                     ComputerLevel computerLevel = lastPlayer.ComputerLevel;
-                    // The level wraps from Easiest to Hardest and back. The cast arithmetic relies
+                    // The level wraps from Easiest to Hardest and back. The arithmetic relies
                     // on ComputerLevel running Easiest to Hardest with no gaps, matching
                     // t2dAIGamerPics indices 0 to 4.
                     if (computerLevel == ComputerLevel.Easiest)
@@ -1036,7 +1036,7 @@ namespace PokerSquares
                     }
                     else
                     {
-                        computerLevel = (ComputerLevel)(((int)computerLevel) - 1);
+                        computerLevel = computerLevel - 1;
                     }
                     lastPlayer.ComputerLevel = computerLevel;
                     lastPlayer.GamerPic = t2dAIGamerPics[(int)computerLevel];
@@ -1051,7 +1051,7 @@ namespace PokerSquares
                     }
                     else
                     {
-                        computerLevel = (ComputerLevel)(((int)computerLevel) + 1);
+                        computerLevel = computerLevel + 1;
                     }
                     lastPlayer.ComputerLevel = computerLevel;
                     lastPlayer.GamerPic = t2dAIGamerPics[(int)computerLevel];
@@ -1580,25 +1580,25 @@ namespace PokerSquares
 
             int yIncr = 38;
 
-            spriteBatch.DrawString(this.spriteFont, "You have been playing the Trial game.  You will have", new Vector2((float)x, y), Color.White);
+            spriteBatch.DrawString(this.spriteFont, "You have been playing the Trial game.  You will have", new Vector2(x, y), Color.White);
             y += yIncr;
-            spriteBatch.DrawString(this.spriteFont, "noticed that each hand consisted of the same cards dealt in", new Vector2((float)x, y), Color.White);
+            spriteBatch.DrawString(this.spriteFont, "noticed that each hand consisted of the same cards dealt in", new Vector2(x, y), Color.White);
             y += yIncr;
-            spriteBatch.DrawString(this.spriteFont, "the same order.  Also, high scores and settings have not ", new Vector2((float)x, y), Color.White);
+            spriteBatch.DrawString(this.spriteFont, "the same order.  Also, high scores and settings have not ", new Vector2(x, y), Color.White);
             y += yIncr;
-            spriteBatch.DrawString(this.spriteFont, "been saved.  The Full game deals cards randomly, saves", new Vector2((float)x, y), Color.White);
+            spriteBatch.DrawString(this.spriteFont, "been saved.  The Full game deals cards randomly, saves", new Vector2(x, y), Color.White);
             y += yIncr;
-            spriteBatch.DrawString(this.spriteFont, "high scores and settings, allowing unlimited play.", new Vector2((float)x, y), Color.White);
+            spriteBatch.DrawString(this.spriteFont, "high scores and settings, allowing unlimited play.", new Vector2(x, y), Color.White);
             y += yIncr;
 
             int xIncr = 320;
 
             y += 50;
             spriteBatch.Draw(t2dButtonX, new Rectangle(x + xIncr, y, 50, 50), Color.White);
-            spriteBatch.DrawString(this.spriteFont, "to exit", new Vector2((float)(x + xIncr + 50 + 10), y), Color.White);
+            spriteBatch.DrawString(this.spriteFont, "to exit", new Vector2(x + xIncr + 50 + 10, y), Color.White);
             y += 54;
             spriteBatch.Draw(t2dButtonY, new Rectangle(x + xIncr, y, 50, 50), Color.White);
-            spriteBatch.DrawString(this.spriteFont, "to buy the full game", new Vector2((float)(x + xIncr + 50 + 10), y), Color.White);
+            spriteBatch.DrawString(this.spriteFont, "to buy the full game", new Vector2(x + xIncr + 50 + 10, y), Color.White);
         }
 
         private void drawHighScoresScreen()
@@ -1778,20 +1778,20 @@ namespace PokerSquares
 
             if (this.helpPage == 1)
             {
-                spriteBatch.DrawString(this.spriteFont, "In Poker Squares 25 cards are randomly dealt, one at a time.", new Vector2((float)x, y), Color.White);
+                spriteBatch.DrawString(this.spriteFont, "In Poker Squares 25 cards are randomly dealt, one at a time.", new Vector2(x, y), Color.White);
                 y += yIncr;
-                spriteBatch.DrawString(this.spriteFont, "You place them in a 5 by 5 grid to create 10 poker hands;", new Vector2((float)x, y), Color.White);
+                spriteBatch.DrawString(this.spriteFont, "You place them in a 5 by 5 grid to create 10 poker hands;", new Vector2(x, y), Color.White);
                 y += yIncr;
-                spriteBatch.DrawString(this.spriteFont, "5 across and 5 down. The better the poker hands the bigger", new Vector2((float)x, y), Color.White);
+                spriteBatch.DrawString(this.spriteFont, "5 across and 5 down. The better the poker hands the bigger", new Vector2(x, y), Color.White);
                 y += yIncr;
-                spriteBatch.DrawString(this.spriteFont, "the score.", new Vector2((float)x, y), Color.White);
+                spriteBatch.DrawString(this.spriteFont, "the score.", new Vector2(x, y), Color.White);
                 y += yIncr;
                 y += yIncr;
-                spriteBatch.DrawString(this.spriteFont, "There are two scoring systems. The USA scoring system is", new Vector2((float)x, y), Color.White);
+                spriteBatch.DrawString(this.spriteFont, "There are two scoring systems. The USA scoring system is", new Vector2(x, y), Color.White);
                 y += yIncr;
-                spriteBatch.DrawString(this.spriteFont, "based on the normal ranking of pokers hands. The UK", new Vector2((float)x, y), Color.White);
+                spriteBatch.DrawString(this.spriteFont, "based on the normal ranking of pokers hands. The UK", new Vector2(x, y), Color.White);
                 y += yIncr;
-                spriteBatch.DrawString(this.spriteFont, "scoring system is based on probabilities.", new Vector2((float)x, y), Color.White);
+                spriteBatch.DrawString(this.spriteFont, "scoring system is based on probabilities.", new Vector2(x, y), Color.White);
             }
 
             if (this.helpPage == 2)
@@ -1803,84 +1803,84 @@ namespace PokerSquares
                 int x4 = x3+300;
 
                 drawStringCentreXY("Scoring System", getCentreX(), yNavButtons-100, Color.Gold);
-                spriteBatch.DrawString(this.spriteFont, "Straight Flush", new Vector2((float)x1, y), Color.White);
+                spriteBatch.DrawString(this.spriteFont, "Straight Flush", new Vector2(x1, y), Color.White);
                 drawStringAlignLeft("75", x2, y, Color.White);
-                spriteBatch.DrawString(this.spriteFont, "(Royal 100)", new Vector2((float)(x2+16), y), Color.White);
-                spriteBatch.DrawString(this.spriteFont, "Straight Flush", new Vector2((float)x3, y), Color.White);
+                spriteBatch.DrawString(this.spriteFont, "(Royal 100)", new Vector2(x2+16, y), Color.White);
+                spriteBatch.DrawString(this.spriteFont, "Straight Flush", new Vector2(x3, y), Color.White);
                 drawStringAlignLeft("30", x4, y, Color.White);
                 y += yIncr;
-                spriteBatch.DrawString(this.spriteFont, "4 of a Kind", new Vector2((float)x1, y), Color.White);
+                spriteBatch.DrawString(this.spriteFont, "4 of a Kind", new Vector2(x1, y), Color.White);
                 drawStringAlignLeft("50", x2, y, Color.White);
-                spriteBatch.DrawString(this.spriteFont, "4 of a Kind", new Vector2((float)x3, y), Color.White);
+                spriteBatch.DrawString(this.spriteFont, "4 of a Kind", new Vector2(x3, y), Color.White);
                 drawStringAlignLeft("16", x4, y, Color.White);
                 y += yIncr;
-                spriteBatch.DrawString(this.spriteFont, "Full House", new Vector2((float)x1, y), Color.White);
+                spriteBatch.DrawString(this.spriteFont, "Full House", new Vector2(x1, y), Color.White);
                 drawStringAlignLeft("25", x2, y, Color.White);
-                spriteBatch.DrawString(this.spriteFont, "Straight", new Vector2((float)x3, y), Color.White);
+                spriteBatch.DrawString(this.spriteFont, "Straight", new Vector2(x3, y), Color.White);
                 drawStringAlignLeft("12", x4, y, Color.White);
                 y += yIncr;
-                spriteBatch.DrawString(this.spriteFont, "Flush", new Vector2((float)x1, y), Color.White);
+                spriteBatch.DrawString(this.spriteFont, "Flush", new Vector2(x1, y), Color.White);
                 drawStringAlignLeft("20", x2, y, Color.White);
-                spriteBatch.DrawString(this.spriteFont, "Full House", new Vector2((float)x3, y), Color.White);
+                spriteBatch.DrawString(this.spriteFont, "Full House", new Vector2(x3, y), Color.White);
                 drawStringAlignLeft("10", x4, y, Color.White);
                 this.spriteBatch.Draw(t2dFlagUSA, new Rectangle(x2 + 20, y + 10, 92, 60), Color.White);
                 this.spriteBatch.Draw(t2dFlagUK, new Rectangle(x3 - 20 - 92, y + 10, 92, 60), Color.White);
                 y += yIncr;
-                spriteBatch.DrawString(this.spriteFont, "Straight", new Vector2((float)x1, y), Color.White);
+                spriteBatch.DrawString(this.spriteFont, "Straight", new Vector2(x1, y), Color.White);
                 drawStringAlignLeft("15", x2, y, Color.White);
-                spriteBatch.DrawString(this.spriteFont, "3 of a Kind", new Vector2((float)x3, y), Color.White);
+                spriteBatch.DrawString(this.spriteFont, "3 of a Kind", new Vector2(x3, y), Color.White);
                 drawStringAlignLeft("6", x4, y, Color.White);
                 y += yIncr;
-                spriteBatch.DrawString(this.spriteFont, "3 of a Kind", new Vector2((float)x1, y), Color.White);
+                spriteBatch.DrawString(this.spriteFont, "3 of a Kind", new Vector2(x1, y), Color.White);
                 drawStringAlignLeft("10", x2, y, Color.White);
-                spriteBatch.DrawString(this.spriteFont, "Flush", new Vector2((float)x3, y), Color.White);
+                spriteBatch.DrawString(this.spriteFont, "Flush", new Vector2(x3, y), Color.White);
                 drawStringAlignLeft("5", x4, y, Color.White);
                 y += yIncr;
-                spriteBatch.DrawString(this.spriteFont, "Two Pair", new Vector2((float)x1, y), Color.White);
+                spriteBatch.DrawString(this.spriteFont, "Two Pair", new Vector2(x1, y), Color.White);
                 drawStringAlignLeft("5", x2, y, Color.White);
-                spriteBatch.DrawString(this.spriteFont, "Two Pair", new Vector2((float)x3, y), Color.White);
+                spriteBatch.DrawString(this.spriteFont, "Two Pair", new Vector2(x3, y), Color.White);
                 drawStringAlignLeft("3", x4, y, Color.White);
                 y += yIncr;
-                spriteBatch.DrawString(this.spriteFont, "Pair", new Vector2((float)x1, y), Color.White);
+                spriteBatch.DrawString(this.spriteFont, "Pair", new Vector2(x1, y), Color.White);
                 drawStringAlignLeft("2", x2, y, Color.White);
-                spriteBatch.DrawString(this.spriteFont, "Pair", new Vector2((float)x3, y), Color.White);
+                spriteBatch.DrawString(this.spriteFont, "Pair", new Vector2(x3, y), Color.White);
                 drawStringAlignLeft("1", x4, y, Color.White);
             }
 
             if (this.helpPage == 3)
             {
-                spriteBatch.DrawString(this.spriteFont, "You can play with different combinations of human and A.I.", new Vector2((float)x, y), Color.White);
+                spriteBatch.DrawString(this.spriteFont, "You can play with different combinations of human and A.I.", new Vector2(x, y), Color.White);
                 y += yIncr;
-                spriteBatch.DrawString(this.spriteFont, "players. The only restriction is that Player 1 must always be", new Vector2((float)x, y), Color.White);
+                spriteBatch.DrawString(this.spriteFont, "players. The only restriction is that Player 1 must always be", new Vector2(x, y), Color.White);
                 y += yIncr;
-                spriteBatch.DrawString(this.spriteFont, "a human. If you play solo then you are trying to get the best", new Vector2((float)x, y), Color.White);
+                spriteBatch.DrawString(this.spriteFont, "a human. If you play solo then you are trying to get the best", new Vector2(x, y), Color.White);
                 y += yIncr;
-                spriteBatch.DrawString(this.spriteFont, "high score. Otherwise each player scores the difference", new Vector2((float)x, y), Color.White);
+                spriteBatch.DrawString(this.spriteFont, "high score. Otherwise each player scores the difference", new Vector2(x, y), Color.White);
                 y += yIncr;
-                spriteBatch.DrawString(this.spriteFont, "between their own score and the lowest score. Rounds are", new Vector2((float)x, y), Color.White);
+                spriteBatch.DrawString(this.spriteFont, "between their own score and the lowest score. Rounds are", new Vector2(x, y), Color.White);
                 y += yIncr;
-                spriteBatch.DrawString(this.spriteFont, "played until one player reaches the winning score, which is", new Vector2((float)x, y), Color.White);
+                spriteBatch.DrawString(this.spriteFont, "played until one player reaches the winning score, which is", new Vector2(x, y), Color.White);
                 y += yIncr;
-                spriteBatch.DrawString(this.spriteFont, "configurable on the options screen.", new Vector2((float)x, y), Color.White);
+                spriteBatch.DrawString(this.spriteFont, "configurable on the options screen.", new Vector2(x, y), Color.White);
             }
             if (this.helpPage == 4)
             {
-                spriteBatch.DrawString(this.spriteFont, "A game can be played as a speed game.  Here a player", new Vector2((float)x, y), Color.White);
+                spriteBatch.DrawString(this.spriteFont, "A game can be played as a speed game.  Here a player", new Vector2(x, y), Color.White);
                 y += yIncr;
-                spriteBatch.DrawString(this.spriteFont, "must play the card before the timer expires. There is an", new Vector2((float)x, y), Color.White);
+                spriteBatch.DrawString(this.spriteFont, "must play the card before the timer expires. There is an", new Vector2(x, y), Color.White);
                 y += yIncr;
-                spriteBatch.DrawString(this.spriteFont, "optional count down before each card is playable.", new Vector2((float)x, y), Color.White);
+                spriteBatch.DrawString(this.spriteFont, "optional count down before each card is playable.", new Vector2(x, y), Color.White);
                 y += yIncr;
                 y += yIncr;
-                spriteBatch.DrawString(this.spriteFont, "The game keeps a number of top 10 high score tables.", new Vector2((float)x, y), Color.White);
+                spriteBatch.DrawString(this.spriteFont, "The game keeps a number of top 10 high score tables.", new Vector2(x, y), Color.White);
             }
             if (this.helpPage == 5)
             {
-                spriteBatch.DrawString(this.spriteFont, "There are 5 A.I. levels to play against. The following table", new Vector2((float)x, y), Color.White);
+                spriteBatch.DrawString(this.spriteFont, "There are 5 A.I. levels to play against. The following table", new Vector2(x, y), Color.White);
                 y += yIncr;
-                spriteBatch.DrawString(this.spriteFont, "shows the average scores for each A.I. for both scoring", new Vector2((float)x, y), Color.White);
+                spriteBatch.DrawString(this.spriteFont, "shows the average scores for each A.I. for both scoring", new Vector2(x, y), Color.White);
                 y += yIncr;
-                spriteBatch.DrawString(this.spriteFont, "systems:", new Vector2((float)x, y), Color.White);
+                spriteBatch.DrawString(this.spriteFont, "systems:", new Vector2(x, y), Color.White);
                 y += yIncr;
                 y += yIncr;
                 y += yIncr;
@@ -2171,10 +2171,10 @@ namespace PokerSquares
                 if (countDownTimeMS < countDownBrighteningPeriod)
                 {
                     // go from 50% to 100%
-                    countDownLighted = 100 - (int)(50.0 * (((double)(countDownBrighteningPeriod - countDownTimeMS) / (double)countDownBrighteningPeriod)));
+                    countDownLighted = 100 - (int)(50.0 * ((countDownBrighteningPeriod - countDownTimeMS) / countDownBrighteningPeriod));
                 }
 
-                int countDownWidth = (int)(COLUMN_WIDTH * 1.4 * ((double)countDownLighted / 100.0));
+                int countDownWidth = (int)(COLUMN_WIDTH * 1.4 * (countDownLighted / 100.0));
                 Texture2D t2dLight = this.getCountDownLight();
                 // The beep fires when the chosen image changes between frames, which gives one
                 // beep per number after the first. t2dLastCountDownNumber is static, so it keeps
@@ -2383,7 +2383,7 @@ namespace PokerSquares
                     cy += 30;
                     String label = "to continue";
                     l1Size = this.spriteFont.MeasureString(label);
-                    spriteBatch.Draw(t2dButtonA, new Rectangle((int)((cx - ((50 + l1Size.X) / 2))), cy, 50, 50), Color.White);
+                    spriteBatch.Draw(t2dButtonA, new Rectangle((int)(cx - ((50 + l1Size.X) / 2)), cy, 50, 50), Color.White);
                     spriteBatch.DrawString(this.spriteFont, label, new Vector2((int)(cx + 50 - ((50 + l1Size.X) / 2)), cy), Color.White);   
                 }
             }

@@ -148,7 +148,7 @@ namespace PokerSquares
             }
 
             // Volume steps 0 to 10 map linearly to 0.0 to 1.0, for example 7 becomes 0.7.
-            float newVolume = (float)volume / 10.0f;
+            float newVolume = volume / 10.0f;
             defaultCategory.SetVolume(newVolume);
         }
 
@@ -169,7 +169,7 @@ namespace PokerSquares
                 volume = 10;
             }
 
-            float newVolume = (float)volume / 10.0f;
+            float newVolume = volume / 10.0f;
             musicCategory.SetVolume(newVolume);
         }
 
