@@ -55,8 +55,7 @@ namespace PokerSquares {
             // Indices 12 to 23 are the half of the tables with a time value of 1 in computeIndex.
             // These are treated here as the thirty-day tables.
             for (int i = 12; i < 24; i++) {
-                HighScoreEntry[] entries = this.highScores[i];
-                flushOldEntries(entries);
+                flushOldEntries(this.highScores[i]);
             }
         }
 

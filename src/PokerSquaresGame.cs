@@ -230,9 +230,7 @@ namespace PokerSquares
             // there.
             this.isLoadingContent = true;
 
-            ThreadStart ts = new ThreadStart(loadContentRun);
-            Thread thread = new Thread(ts);
-            thread.Start();
+            new Thread(loadContentRun).Start();
         }
 
         private void loadContentRun()
@@ -1576,7 +1574,7 @@ namespace PokerSquares
             int y = SAFE_Y + titleTotalRows;
             int x = SAFE_X + 11;
 
-            this.drawBorderedArea(SAFE_X, y, COLUMN_WIDTH * 14, ROW_HEIGHT * 6 - titleTotalRows, 0.8f);
+            this.drawBorderedArea(SAFE_X, y, COLUMN_WIDTH * N_COLS, ROW_HEIGHT * N_ROWS - titleTotalRows, 0.8f);
 
             int yIncr = 38;
 
@@ -1750,7 +1748,7 @@ namespace PokerSquares
             int y = SAFE_Y + titleTotalRows;
             int x = SAFE_X + 11;
 
-            this.drawBorderedArea(SAFE_X, y, COLUMN_WIDTH * 14, ROW_HEIGHT * 6 - titleTotalRows, 0.8f);
+            this.drawBorderedArea(SAFE_X, y, COLUMN_WIDTH * N_COLS, ROW_HEIGHT * N_ROWS - titleTotalRows, 0.8f);
 
             int yNavButtons = y + 320;
 
@@ -2444,15 +2442,13 @@ namespace PokerSquares
                     Card card = player.Hand.getCard(i, j);
                     int dx = x + (i * COLUMN_WIDTH);
                     int dy = y + (j * ROW_HEIGHT / vScale);
-                    int dw = CARD_WIDTH;
-                    int dh = CARD_HEIGHT / vScale;
                     if (card != null)
                     {
                         drawCardAtXY(card, dx, dy, halfSize);
                     }
                     else
                     {
-                        spriteBatch.Draw(t2dCardSpace, new Rectangle(dx, dy, dw, dh), Color.White);
+                        spriteBatch.Draw(t2dCardSpace, new Rectangle(dx, dy, CARD_WIDTH, CARD_HEIGHT / vScale), Color.White);
                     }
                 }
             }
@@ -3008,8 +3004,7 @@ namespace PokerSquares
                 case GameState.AlgorithmScreen:
                     // Each visit starts a new algorithm thread. updateAlgorithmScreen and
                     // updateCreditsScreen abort it when leaving.
-                    ThreadStart ts = new ThreadStart(runAlgorithms);
-                    this.algorithmThread = new Thread(ts);
+                    this.algorithmThread = new Thread(runAlgorithms);
                     this.algorithmThread.Start();
                     break;
                 case GameState.GameTypeScreen:
@@ -3231,17 +3226,10 @@ namespace PokerSquares
             // (i = 13) lands in slot 13 + 38 = 51.
             for (int i = 1; i <= 13; i++)
             {
-                Card c = new Card(i, CardSuit.Spades);
-                this.deck[i - 1] = c;
-
-                c = new Card(i, CardSuit.Hearts);
-                this.deck[i + 12] = c;
-
-                c = new Card(i, CardSuit.Diamonds);
-                this.deck[i + 25] = c;
-
-                c = new Card(i, CardSuit.Clubs);
-                this.deck[i + 38] = c;
+                this.deck[i - 1] = new Card(i, CardSuit.Spades);
+                this.deck[i + 12] = new Card(i, CardSuit.Hearts);
+                this.deck[i + 25] = new Card(i, CardSuit.Diamonds);
+                this.deck[i + 38] = new Card(i, CardSuit.Clubs);
             }
 
             // This resets the trial sequence, so every hand, not just every game, repeats the same
@@ -3724,9 +3712,7 @@ namespace PokerSquares
             if (storageDevice != null && storageDevice.IsConnected)
             {
                 storageDeviceWasConnected = true;
-                ThreadStart ts = new ThreadStart(loadSettingsAndHighScoresRun);
-                Thread thread = new Thread(ts);
-                thread.Start();
+                new Thread(loadSettingsAndHighScoresRun).Start();
             }
             else
             {
@@ -3841,9 +3827,7 @@ namespace PokerSquares
             }
             if (storageDevice != null && storageDevice.IsConnected)
             {
-                ThreadStart ts = new ThreadStart(saveSettingsRun);
-                Thread thread = new Thread(ts);
-                thread.Start();
+                new Thread(saveSettingsRun).Start();
             }
             else
             {
@@ -3929,9 +3913,7 @@ namespace PokerSquares
             }
             if (storageDevice != null && storageDevice.IsConnected)
             {
-                ThreadStart ts = new ThreadStart(saveHighScoresRun);
-                Thread thread = new Thread(ts);
-                thread.Start();
+                new Thread(saveHighScoresRun).Start();
             }
             else
             {

@@ -62,7 +62,7 @@ namespace PokerSquares
                 return null;
             }
 
-            return (soundBank.GetCue(soundName));
+            return soundBank.GetCue(soundName);
         }
 
         public static Cue getCue(Sound sound)
