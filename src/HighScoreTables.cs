@@ -13,7 +13,7 @@ namespace PokerSquares {
             }
         }
 
-        // Conisder inserting a score into the highscore list.
+        // Consider inserting a score into the highscore list.
         public DialogMessage considerScore(int score, string name, Settings settings) {
             DialogMessage dm = null;
 
